@@ -1,0 +1,241 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MarketCardPanel2 : CardPanel2
+{
+    // GameObject management:
+    public GameObject ownedObject, unownedObject, ownedJustLookingObject, unownedJustLookingObject;
+
+    private void Awake()
+    {
+        NetworkedLocalUIEvents.HandleAttemptPurchaseEvent += HandleAttemptPurchaseEvent;
+    }
+
+    // Attaching the ColorProperty and enabling the correct buttons, called when the player lands on a property panel - enable the panel:
+    public override void Enable(bool isOwned, bool isOwner, bool playerLanded = false)
+    {
+        base.Enable(isOwned, isOwner, playerLanded);
+        if (playerLanded)
+        {
+            HandlePlayerLanded(isOwned, isOwner);
+        }
+        else
+        {
+            if (!isOwned)
+            {
+                SetUnownedJustLooking();
+                return;
+            }
+
+            Player2 currPlayer = PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value);
+            string propertyString = property.propertyType;
+            if (propertyString == "Color")
+            {
+                propertyString = (property as ColorProperty).PropertyColor;
+            }
+
+            bool hasSet = PropertiesManager2.DoesPlayerOwnPropertySet(currPlayer, propertyString);
+            if (!isOwner || !hasSet)
+            {
+                SetOwnedJustLooking();
+            }
+            
+            SetOwned(hasSet);
+        }
+    }
+
+    // Handle charging players if they are not the owner:
+    public virtual void HandlePlayerLanded(bool isOwned, bool isOwner)
+    {
+        if (isOwned)
+        {
+            Player2 ownerPlayer = PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value);
+
+            string colorProperty = property.propertyType;
+            if (colorProperty == "Color")
+            {
+                colorProperty = (property as ColorProperty).PropertyColor;
+            }
+
+            bool hasSet = PropertiesManager2.DoesPlayerOwnPropertySet(ownerPlayer, colorProperty);
+            if (!isOwner)
+            {
+                Player2 chargedPlayer = GameManager2.GetCurrentPlayer();
+                EconomyManager2.ChargePlayerBasedOnProperty(chargedPlayer, property, hasSet);
+            }
+            else
+            {
+                SetOwned(hasSet);
+            }
+        }
+        else
+        {
+            SetUnowned();
+        }
+    }
+
+    #region Button management
+
+    public virtual void SetOwned(bool hasSet, int isMortgaged = -1)
+    {
+        unownedJustLookingObject.SetActive(false);
+        ownedJustLookingObject.SetActive(false);
+        unownedObject.SetActive(false);
+        ownedObject.SetActive(true);
+    }
+
+    public virtual void SetUnowned()
+    {
+        unownedObject.SetActive(true);
+        ownedObject.SetActive(false);
+        unownedJustLookingObject.SetActive(false);
+        ownedJustLookingObject.SetActive(false);;
+    }
+
+    public virtual void SetOwnedJustLooking()
+    {
+        unownedObject.SetActive(false);
+        ownedObject.SetActive(false);
+        unownedJustLookingObject.SetActive(false);
+        ownedJustLookingObject.SetActive(true);
+        ownedJustLookingObject.GetComponentInChildren<TMP_Text>().text = $"Owned by {property.ownerServerId.Value}";
+    }
+
+    public virtual void SetUnownedJustLooking()
+    {
+        unownedObject.SetActive(false);
+        ownedObject.SetActive(false);
+        unownedJustLookingObject.SetActive(true);
+        ownedJustLookingObject.SetActive(false);
+    }
+
+    #endregion
+
+    #region Button Clicking
+
+    public string currPurchaseType = "";
+    public void OnBuyPropertyClicked()
+    {
+        currPurchaseType = "Property";
+
+        var property = this.property.transform.name.Substring(0, this.property.transform.name.Length - 1);
+        var propertyNumber = int.Parse(this.property.transform.name[^1].ToString());
+
+        Player2 currPlayer = GameManager2.GetCurrentPlayer();
+        EconomyManager2.AttemptMakePropertyPurchase(currPlayer, property, propertyNumber);
+    }
+
+    public void OnBuyHouseClicked()
+    {
+        currPurchaseType = "House";
+
+        var property = this.property.transform.name.Substring(0, this.property.transform.name.Length - 1);
+        var propertyNumber = int.Parse(this.property.transform.name[^1].ToString());
+
+        ColorProperty colorProperty = this.property as ColorProperty;
+
+        Player2 currPlayer = GameManager2.GetCurrentPlayer();
+
+        bool isSpecial = colorProperty.PropertyColor == "Brown" || colorProperty.PropertyColor == "DarkBlue";
+        for (int i = 0; i < 3; i++)
+        {
+            if (i == 2 && isSpecial)
+                break;
+
+            int houseAmount = GameManager2.PropertiesGameObjectsContainer.transform.Find(colorProperty.PropertyColor + i).gameObject.GetComponent<ColorProperty>().houses.Value;
+            if (houseAmount < colorProperty.houses.Value)
+            {
+                return;
+            }
+        }
+        EconomyManager2.AttemptHousePurchase(currPlayer, property, propertyNumber);
+    }
+
+    public void HandleAttemptPurchaseEvent(bool result)
+    {
+        if (result)
+        {
+            if (currPurchaseType == "Property")
+            {
+                HandlePropertyPurchase();
+            }
+            else
+            {
+                HandleHousePurchase();
+            }
+
+            currPurchaseType = "";
+        }
+        else
+        {
+            Debug.Log("Purchase unsuccessful!");
+        }
+    }
+
+    #endregion
+
+    #region Handle attempts
+
+    public virtual void HandlePropertyPurchase()
+    {        
+        Player2 currPlayer = GameManager2.GetCurrentPlayer();
+        string propertyString = property.propertyType;
+        if (property.propertyType == "Color")
+        {
+            propertyString = (property as ColorProperty).PropertyColor;
+        }
+        bool hasSet = PropertiesManager2.DoesPlayerOwnPropertySet(currPlayer, propertyString);
+        SetOwned(hasSet);
+
+        Debug.Log("Purchased property successfully!");
+    }
+
+    void HandleHousePurchase()
+    {
+        Debug.Log("Purchased house successfully!");
+    }
+
+    #endregion
+
+    #region Auction
+
+    public void OnAuctionPropertyClicked()
+    {
+        Auction.StartAuction(GameManager2.GetCurrentPlayer(), property);
+        currPurchaseType = "Property";
+        PropertiesUI.DisableForAuction();
+    }
+
+    #endregion
+
+    #region Mortgageing and Unmortgageing
+
+    public virtual void OnMortgagePropertyClicked()
+    {
+        Player2 currPlayer = GameManager2.GetCurrentPlayer();
+        property.MortgagePropertyServer(currPlayer, Mathf.RoundToInt((property as ColorProperty).basePrice * 0.5f));
+        string propertyString = property.propertyType;
+        if (property.propertyType == "Color")
+        {
+            propertyString = (property as ColorProperty).PropertyColor;
+        }
+        bool hasSet = PropertiesManager2.DoesPlayerOwnPropertySet(currPlayer, propertyString);
+        SetOwned(hasSet, 1);
+    }
+
+    public virtual void OnUnmortgagePropertyClicked()
+    {
+        Player2 currPlayer = GameManager2.GetCurrentPlayer();
+        // Slightly more expensive than mortgaging: 10% of the base price on top
+        property.UnmortgagePropertyServer(currPlayer, Mathf.RoundToInt((property as ColorProperty).basePrice * 0.6f));
+        string propertyString = property.propertyType;
+        if (property.propertyType == "Color")
+        {
+            propertyString = (property as ColorProperty).PropertyColor;
+        }
+        bool hasSet = PropertiesManager2.DoesPlayerOwnPropertySet(currPlayer, propertyString);
+        SetOwned(hasSet, 0);
+    }
+    #endregion
+}

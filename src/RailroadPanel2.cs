@@ -1,0 +1,3 @@
+public class RailroadPanel2 : MarketCardPanel2
+{
+}

@@ -1,0 +1,3 @@
+public class UtilityPanel2 : MarketCardPanel2
+{
+}
