@@ -65,7 +65,7 @@ public partial class ConsoleScript : MonoBehaviour
     }
     private void Error(string msg)
     {
-
+        Debug.LogError(msg);
     }
 
     // Action Implementations
