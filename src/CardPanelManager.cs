@@ -128,13 +128,12 @@ public class CardPanelManager : MonoBehaviour
 
         cardPanels[spot].Enable(isOwned, isOwner, playerLanded);
 
-        // Landing on or merely browsing onto a chance or chest spot both draw a card, since
-        // playerLanded is not checked.
-        if (cardPanels[spot].isChance)
+        // Only landing on a chance or chest spot draws a card; browsing onto it does not.
+        if (playerLanded && cardPanels[spot].isChance)
         {
             (cardPanels[spot] as ChancePanel2).DoRandom(GameManager2.GetCurrentPlayer());
         }
-        else if (cardPanels[spot].isCommunityChest)
+        else if (playerLanded && cardPanels[spot].isCommunityChest)
         {
             (cardPanels[spot] as CommunityChestPanel2).DoRandom(GameManager2.GetCurrentPlayer());
         }
@@ -180,9 +179,8 @@ public class CardPanelManager : MonoBehaviour
     public void DecrementCardSpot()
     {
         int nextSpot = currentSpotPanel - 1;
-        // From spot 0, or before any card is shown (-1 gives -2), this path is only correct from
-        // 0; wraps to the last of 40 spots.
-        if (nextSpot == -1) { nextSpot = 39; }
+        // From spot 0, or before any card is shown, wraps to the last of 40 spots.
+        if (nextSpot < 0) { nextSpot = 39; }
 
         EnableCardUIFromSpot(nextSpot, false);
     }

@@ -84,6 +84,6 @@ public class Dice : NetworkBehaviour
             Debug.Log("Dice side could not be found. Found nothing");
         }
 
-        return UnityEngine.Random.Range(1, 12);
+        return UnityEngine.Random.Range(1, 7);
     }
 }

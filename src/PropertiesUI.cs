@@ -151,11 +151,10 @@ public class PropertiesUI : MonoBehaviour
 
     public void EnablePropertyCardFromTransform(int spot)
     {
-        cardPanelManager.StartTurn(spot);
+        // Shown before StartTurn, so the landed panel is awake when it charges rent or draws a card.
+        TogglePropertyManagementUICard(true);
 
-        // Marks the management UI as shown without activating mainUiObject, so the next toggle
-        // click hides it.
-        _toggled = true;
+        cardPanelManager.StartTurn(spot);
 
         if (toggleEnabledButton != null)
         {
