@@ -57,7 +57,7 @@ while ((line = Console.ReadLine()) != null)
     }
     catch (Exception e)
     {
-        Console.WriteLine("Error: " + (e is NullReferenceException ? "nothing active is named " + words.ElementAtOrDefault(1) : e.ToString()));
+        Console.WriteLine("Error: " + e.Message);
     }
     EngineLoop.Run(seconds);
     PrintScreen(canvas);
@@ -84,13 +84,18 @@ static void Print(Transform node, string path)
 }
 
 // The first active component of that type on an object of that name, in hierarchy order.
-static T Find<T>(Transform node, string name) where T : Component
+static T Find<T>(Transform canvas, string name) where T : Component
+{
+    return Search<T>(canvas, name) ?? throw new InvalidOperationException("nothing active is named " + name);
+}
+
+static T Search<T>(Transform node, string name) where T : Component
 {
     foreach (Transform child in node)
     {
         if (!child.gameObject.activeSelf) { continue; }
         T found = child.name == name ? child.GetComponent<T>() : null;
-        found ??= Find<T>(child, name);
+        found ??= Search<T>(child, name);
         if (found != null) { return found; }
     }
     return null;
