@@ -11,12 +11,13 @@ public class TurnTests
     [Fact]
     public void RollMovesTwoToTwelveSpotsAndShowsTheLandedCard()
     {
-        string[] screens = Play.Screens(Play.Run("wait 2; roll 1; wait 3"));
+        // A Chance or Community Chest landing settles 4.5 s after the card shows, the others at once.
+        string[] screens = Play.Screens(Play.Run("wait 2; roll 1; wait 3; wait 4"));
 
         Assert.DoesNotContain("[RollButton]", screens[2]);
         Assert.DoesNotContain("[EndTurnButton]", screens[2]);
         Assert.Contains(Play.Card(screens[3]), spotsTwoToTwelve);
-        Assert.Contains("[EndTurnButton]", screens[3]);
+        Assert.Contains("[EndTurnButton]", screens[4]);
     }
 
     [Fact]
