@@ -103,7 +103,7 @@ public class Auction : NetworkBehaviour
         if (currentPlayer.money.Value < _currentBuyIn)
         {
             _currentAuctionPlayerActive[_currentPlayerIndex] = false;
-            RoundRecursive();
+            HandleEndRound();
             return;
         }
         
@@ -116,9 +116,14 @@ public class Auction : NetworkBehaviour
     }
     
     [ServerRpc(RequireOwnership = false)]
-    private void EndTurnServer(bool stillActive, int buyIn)
+    private void EndTurnServer(bool stillActive, int buyIn, NetworkConnection conn = null)
     {
         Debug.Log(stillActive);
+
+        if (conn != null && conn != _currentAuctionPlayers[_currentPlayerIndex].Owner)
+        {
+            return;
+        }
         
         if (stillActive)
         {

@@ -22,6 +22,15 @@ public class AuctionHudManager : MonoBehaviour
         Auction.BidChangedEvent += OnBidChanged;
     }
 
+    private void OnDestroy()
+    {
+        Auction.AuctionStartedEvent -= OnAuctionStarted;
+        Auction.AuctionEndedEvent -= OnAuctionEnded;
+        Auction.AuctionTurnStartedTargetEvent -= OnTurnStarted;
+        Auction.AuctionTurnEndedTargetEvent -= OnTurnEnded;
+        Auction.BidChangedEvent -= OnBidChanged;
+    }
+
     private void OnAuctionStarted(Player2 startPlayer, Property property)
     {
         _currentAuctionProperty = property;

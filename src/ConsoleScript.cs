@@ -31,7 +31,7 @@ public partial class ConsoleScript : MonoBehaviour
     void Update()
     {
         if (!_canUseConsoleScript) return;
-        if (Input.GetKeyDown(KeyCode.Tilde))
+        if (Input.GetKeyDown(KeyCode.BackQuote))
         {
             ToggleConsole(!isOpened);
         }
@@ -72,7 +72,12 @@ public partial class ConsoleScript : MonoBehaviour
 
     private void OnRollCmd(List<string> wordsList)
     {
-        NetworkedLocalUIEvents.InvokeHandleForceRollEvent(int.Parse(wordsList[1]));
+        if (wordsList.Count < 2 || !int.TryParse(wordsList[1], out int spaces))
+        {
+            Error("Usage: forceRoll <spaces>");
+            return;
+        }
+        NetworkedLocalUIEvents.InvokeHandleForceRollEvent(spaces);
     }
 
     // Bootstrap

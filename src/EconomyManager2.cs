@@ -19,11 +19,11 @@ public class EconomyManager2 : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     void ChargePlayerBasedOnPropertyServer(Player2 player, Property property, bool ownerOwnsSet)
     {
-        string payerName = player.steamDisplayName;
+        string payerName = player.steamDisplayName.Value;
         
         var propertyOwnerRentPrice = PropertiesManager2.GetPropertyRentPrice(property);
 
-        NetworkedLocalUIEvents.InvokeSpawnPopupEventAllPlayers(payerName + " Owes " + PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value).steamDisplayName + " " + propertyOwnerRentPrice, 3f);
+        NetworkedLocalUIEvents.InvokeSpawnPopupEventAllPlayers(payerName + " Owes " + PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value).steamDisplayName.Value + " " + propertyOwnerRentPrice, 3f);
 
         AttemptMakePlayerPaymentServer(player, PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value), propertyOwnerRentPrice);
     }

@@ -22,6 +22,7 @@ public class GameManager2 : NetworkBehaviour
     [SerializeField] private float diceSettleSeconds = 2f;
 
     private int _currentPlayerIndex = 0;
+    private int _lastRoll = 0;
 
     public override void Awake()
     {
@@ -35,6 +36,11 @@ public class GameManager2 : NetworkBehaviour
     public static Player2 GetCurrentPlayer()
     {
         return PlayerManager2.GetPlayers()[instance._currentPlayerIndex];
+    }
+
+    public static int GetLastRoll()
+    {
+        return instance._lastRoll;
     }
 
     public static void StartGameTEMP()
@@ -93,6 +99,7 @@ public class GameManager2 : NetworkBehaviour
     private void MovePlayer(int spaces)
     {
         Player2 player = GetCurrentPlayer();
+        _lastRoll = spaces;
 
         int spot = player.currentSpot.Value + spaces;
         if (spot >= 40)

@@ -21,6 +21,13 @@ public class LocalHUDManager : MonoBehaviour
         NetworkedLocalUIEvents.PlayerPropertyOwnershipEvent += OnPlayerOwnsProperty;
     }
 
+    void OnDestroy()
+    {
+        PlayerManager2.PlayerInitializedServer -= InitOwnPlayerCard;
+        GameManager2.OnGameStarted -= OnGameStarted;
+        NetworkedLocalUIEvents.PlayerPropertyOwnershipEvent -= OnPlayerOwnsProperty;
+    }
+
     private Player2? localPlayer;
     private GameObject? localPlayerCard;
 

@@ -12,6 +12,11 @@ public class MarketCardPanel2 : CardPanel2
         NetworkedLocalUIEvents.HandleAttemptPurchaseEvent += HandleAttemptPurchaseEvent;
     }
 
+    private void OnDestroy()
+    {
+        NetworkedLocalUIEvents.HandleAttemptPurchaseEvent -= HandleAttemptPurchaseEvent;
+    }
+
     // Attaching the ColorProperty and enabling the correct buttons, called when the player lands on a property panel - enable the panel:
     public override void Enable(bool isOwned, bool isOwner, bool playerLanded = false)
     {
@@ -36,9 +41,10 @@ public class MarketCardPanel2 : CardPanel2
             }
 
             bool hasSet = PropertiesManager2.DoesPlayerOwnPropertySet(currPlayer, propertyString);
-            if (!isOwner || !hasSet)
+            if (!isOwner)
             {
                 SetOwnedJustLooking();
+                return;
             }
             
             SetOwned(hasSet);
@@ -154,6 +160,10 @@ public class MarketCardPanel2 : CardPanel2
 
     public void HandleAttemptPurchaseEvent(bool result)
     {
+        if (currPurchaseType == "")
+        {
+            return;
+        }
         if (result)
         {
             if (currPurchaseType == "Property")
@@ -214,7 +224,7 @@ public class MarketCardPanel2 : CardPanel2
     public virtual void OnMortgagePropertyClicked()
     {
         Player2 currPlayer = GameManager2.GetCurrentPlayer();
-        property.MortgagePropertyServer(currPlayer, Mathf.RoundToInt((property as ColorProperty).basePrice * 0.5f));
+        property.MortgagePropertyServer(currPlayer);
         string propertyString = property.propertyType;
         if (property.propertyType == "Color")
         {
@@ -227,8 +237,7 @@ public class MarketCardPanel2 : CardPanel2
     public virtual void OnUnmortgagePropertyClicked()
     {
         Player2 currPlayer = GameManager2.GetCurrentPlayer();
-        // Slightly more expensive than mortgaging: 10% of the base price on top
-        property.UnmortgagePropertyServer(currPlayer, Mathf.RoundToInt((property as ColorProperty).basePrice * 0.6f));
+        property.UnmortgagePropertyServer(currPlayer);
         string propertyString = property.propertyType;
         if (property.propertyType == "Color")
         {

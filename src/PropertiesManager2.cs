@@ -47,6 +47,7 @@ public class PropertiesManager2 : FishNet.Object.NetworkBehaviour
         InitPropertySet("Railroad", 4);
         InitPropertySet("Utility", 2);
 
+        PropertiesArray.Clear();
         foreach (var element in PropertiesDictionary)
         {
             var key = element.Key;
@@ -142,7 +143,8 @@ public class PropertiesManager2 : FishNet.Object.NetworkBehaviour
                     _ => 200
                 };
             case "Utility":
-                return 150;
+                var utilityOwner = PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value);
+                return GameManager2.GetLastRoll() * DiceLandedMultipliers[DoesPlayerOwnPropertySet(utilityOwner, "Utility") ? 1 : 0];
             default:
                 var colorProperty = property as ColorProperty;
                 var setIsOwned = true;

@@ -60,6 +60,13 @@ public class PropertiesUI : MonoBehaviour
         cardPanelManager = GetComponent<CardPanelManager>();
     }
 
+    private void OnDestroy()
+    {
+        NetworkedLocalUIEvents.EnableWaitForEndTurnEvent -= EnableWaitForEndTurn;
+        NetworkedLocalUIEvents.EnableRollEvent -= EnableRoll;
+        NetworkedLocalUIEvents.EnablePropertyCardFromTransformEvent -= EnablePropertyCardFromTransform;
+    }
+
     public void EnableRoll()
     {
         _isRolling = true;

@@ -50,7 +50,7 @@ public class Property : NetworkBehaviour
     }
 
 
-    [ServerRpc(RequireOwnership = false)]
+    [ServerRpc]
     public void SetOwnerServerId(int serverId)
     {
         ownerServerId.Value = serverId;
@@ -70,16 +70,21 @@ public class Property : NetworkBehaviour
     }
 
     [ServerRpc(RequireOwnership = false)]
-    public void MortgagePropertyServer(Player2 player, int price)
+    public void MortgagePropertyServer(Player2 player, NetworkConnection conn = null)
     {
+        if (mortgaged.Value || ownerServerId.Value != player.serverId.Value || (conn != null && conn != player.Owner))
+        {
+            return;
+        }
         mortgaged.Value = true;
-        EconomyManager2.AddMoney(player, price);
+        EconomyManager2.AddMoney(player, Mathf.RoundToInt(PropertiesManager2.GetPropertyBasePrice(this) * 0.5f));
     }
     
     [ServerRpc(RequireOwnership = false)]
-    public void UnmortgagePropertyServer(Player2 player, int price)
+    public void UnmortgagePropertyServer(Player2 player)
     {
-        if (EconomyManager2.AttemptMakePurchaseBaseStatic(player, price, false))
+        // Slightly more expensive than mortgaging: 10% of the base price on top
+        if (EconomyManager2.AttemptMakePurchaseBaseStatic(player, Mathf.RoundToInt(PropertiesManager2.GetPropertyBasePrice(this) * 0.6f), false))
         {
             mortgaged.Value = false;
         }

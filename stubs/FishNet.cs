@@ -1,6 +1,7 @@
 // Stand-in for the FishNet networking library, as one "hot seat" process that holds the server and every player's
-// client: an RPC is a direct call, a TargetRpc runs on the one screen whatever its connection, a SyncVar reports its
-// changes, and spawning sets the owner and starts each network behaviour of the object.
+// client: an RPC is a direct call (so a ServerRpc's caller connection parameter stays null), a TargetRpc runs on the
+// one screen whatever its connection, a SyncVar reports its changes, and spawning sets the owner and starts each network
+// behaviour of the object.
 using System.Collections.Generic;
 using System.Linq;
 using FishNet.Connection;

@@ -272,7 +272,7 @@ namespace UnityEngine
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 
-    public enum KeyCode { X, Tilde, RightArrow, LeftArrow }
+    public enum KeyCode { X, BackQuote, RightArrow, LeftArrow }
 
     public static class Input
     {
@@ -423,6 +423,7 @@ namespace UnityEngine
         private static void MarkDestroyed(GameObject gameObject)
         {
             gameObject.destroyed = true;
+            gameObject.components.OfType<MonoBehaviour>().Where(b => b.awoken).ToList().ForEach(b => Send(b, "OnDestroy"));
             gameObject.components.ForEach(c => c.destroyed = true);
             foreach (Transform child in gameObject.transform) { MarkDestroyed(child.gameObject); }
         }

@@ -3,7 +3,7 @@ using Xunit;
 
 public class MoneyTests
 {
-    private const string Buy = "wait 2; key Tilde; type ConsoleInput forceRoll 1; click BuyPropertyButton";
+    private const string Buy = "wait 2; key BackQuote; type ConsoleInput forceRoll 1; click BuyPropertyButton";
     private const string BuyBrownSet = Buy + "; click EndTurnButton; type ConsoleInput forceRoll 0; click EndTurnButton; type ConsoleInput forceRoll 2; click BuyPropertyButton";
 
     [Fact]
@@ -20,7 +20,7 @@ public class MoneyTests
     [Fact]
     public void RailroadsAndUtilitiesHaveFixedPrices()
     {
-        string[] screens = Play.Screens(Play.Run("wait 2; key Tilde; type ConsoleInput forceRoll 5; click BuyPropertyButton; click EndTurnButton; type ConsoleInput forceRoll 12; click BuyPropertyButton"));
+        string[] screens = Play.Screens(Play.Run("wait 2; key BackQuote; type ConsoleInput forceRoll 5; click BuyPropertyButton; click EndTurnButton; type ConsoleInput forceRoll 12; click BuyPropertyButton"));
 
         Assert.Equal(1300, Play.Money(screens[4], "Alice"));
         Assert.Equal(1350, Play.Money(screens[7], "Bob"));
@@ -30,7 +30,7 @@ public class MoneyTests
     public void APurchaseTooDearIsRefusedAfterAnAuctionTookAllTheMoney()
     {
         string bids = string.Concat(Enumerable.Repeat("; click Bid100Button", 15));
-        string output = Play.Run("wait 2; key Tilde; type ConsoleInput forceRoll 1; click AuctionButton" + bids
+        string output = Play.Run("wait 2; key BackQuote; type ConsoleInput forceRoll 1; click AuctionButton" + bids
             + "; click LeaveButton; click EndTurnButton; type ConsoleInput forceRoll 4; click EndTurnButton; type ConsoleInput forceRoll 2; click BuyPropertyButton");
         string[] screens = Play.Screens(output);
 
@@ -64,15 +64,15 @@ public class MoneyTests
     }
 
     [Fact]
-    public void TwoRailroadsCharge50AndAUtility150()
+    public void TwoRailroadsCharge50AndAUtilityFourTimesTheRoll()
     {
-        string[] screens = Play.Screens(Play.Run("wait 2; key Tilde; type ConsoleInput forceRoll 5; click BuyPropertyButton; click EndTurnButton"
+        string[] screens = Play.Screens(Play.Run("wait 2; key BackQuote; type ConsoleInput forceRoll 5; click BuyPropertyButton; click EndTurnButton"
             + "; type ConsoleInput forceRoll 0; click EndTurnButton; type ConsoleInput forceRoll 10; click BuyPropertyButton; click EndTurnButton"
             + "; type ConsoleInput forceRoll 5; click EndTurnButton; type ConsoleInput forceRoll 13; click BuyPropertyButton; click EndTurnButton"
             + "; type ConsoleInput forceRoll 23"));
 
         Assert.Contains("PopupText: Bob Owes Alice 50", screens[11]);
-        Assert.Contains("PopupText: Bob Owes Alice 150", screens[16]);
+        Assert.Contains("PopupText: Bob Owes Alice 92", screens[16]);
     }
 
     [Fact]
@@ -130,7 +130,7 @@ public class MoneyTests
     [Fact]
     public void AuctionSellsTheStreetToTheLastBidder()
     {
-        string[] screens = Play.Screens(Play.Run("wait 2; key Tilde; type ConsoleInput forceRoll 1; click AuctionButton; click Bid10Button; click LeaveButton"
+        string[] screens = Play.Screens(Play.Run("wait 2; key BackQuote; type ConsoleInput forceRoll 1; click AuctionButton; click Bid10Button; click LeaveButton"
             + "; click EndTurnButton; type ConsoleInput forceRoll 1"));
 
         Assert.Contains("AuctionHUD/MainUI/CardHolder/ColorCardPanel(Clone)(Clone)/ColorPanel/DisplayName: Brown 1", screens[4]);
@@ -142,12 +142,24 @@ public class MoneyTests
         Assert.Contains("PopupText: Bob Owes Alice 2", screens[8]);
     }
 
+    [Fact]
+    public void AnAuctionEndsWhenTheOthersCannotMatchTheBid()
+    {
+        string bids = string.Concat(Enumerable.Repeat("; click Bid100Button", 15));
+        string[] screens = Play.Screens(Play.Run("wait 2; key BackQuote; type ConsoleInput forceRoll 5; click BuyPropertyButton; click EndTurnButton"
+            + "; type ConsoleInput forceRoll 1; click AuctionButton" + bids));
+
+        Assert.Contains("AuctionHUD/MainUI/BidAmountText: $1400", screens[21]);
+        Assert.DoesNotContain("AuctionHUD", screens[22]);
+        Assert.Equal(0, Play.Money(screens[22], "Bob"));
+    }
+
     [Theory]
     [InlineData(7, "ChancePanel")]
     [InlineData(2, "CommunityChestPanel")]
     public void ChanceAndCommunityChestDoWhatTheCardSays(int spot, string panel)
     {
-        string[] screens = Play.Screens(Play.Run($"wait 2; key Tilde; type ConsoleInput forceRoll {spot}; wait 2; wait 2"));
+        string[] screens = Play.Screens(Play.Run($"wait 2; key BackQuote; type ConsoleInput forceRoll {spot}; wait 2; wait 2"));
         string prompt = screens[3].Split(panel + "(Clone)/PromptText: ")[1].Split('\n')[0];
         Match amount = Regex.Match(prompt, @"(Pay|Receive) \$(\d+)$");
         int change = !amount.Success ? 0 : int.Parse(amount.Groups[2].Value) * (amount.Groups[1].Value == "Pay" ? -1 : 1);

@@ -3,7 +3,7 @@ using Xunit;
 public class TradeTests
 {
     // Alice owns Brown0, Bob owns Railroad0, and Alice opens the trade window on her next turn.
-    private const string OpenTrade = "wait 2; key Tilde; type ConsoleInput forceRoll 1; click BuyPropertyButton; click EndTurnButton"
+    private const string OpenTrade = "wait 2; key BackQuote; type ConsoleInput forceRoll 1; click BuyPropertyButton; click EndTurnButton"
         + "; type ConsoleInput forceRoll 5; click BuyPropertyButton; click EndTurnButton; type ConsoleInput forceRoll 0; click TradeButton";
 
     [Fact]

@@ -32,7 +32,7 @@ public class TurnTests
     [Fact]
     public void ConsoleForceRollsAndRefusesUnknownAndEmptyCommands()
     {
-        string output = Play.Run("wait 2; key Tilde; type ConsoleInput jump 3; type ConsoleInput; type ConsoleInput forceRoll 3; key Tilde");
+        string output = Play.Run("wait 2; key BackQuote; type ConsoleInput jump 3; type ConsoleInput; type ConsoleInput forceRoll 3; key BackQuote");
         string[] screens = Play.Screens(output);
 
         Assert.DoesNotContain("ConsoleInput", screens[1]);
@@ -48,9 +48,9 @@ public class TurnTests
     public void PassingGoOrLandingOnItPays200()
     {
         string[] passing = Play.Screens(Play.Run(
-            "wait 2; key Tilde; type ConsoleInput forceRoll 38; click EndTurnButton; type ConsoleInput forceRoll 4; click EndTurnButton; type ConsoleInput forceRoll 3"));
+            "wait 2; key BackQuote; type ConsoleInput forceRoll 38; click EndTurnButton; type ConsoleInput forceRoll 4; click EndTurnButton; type ConsoleInput forceRoll 3"));
         string[] landing = Play.Screens(Play.Run(
-            "wait 2; key X; click EndTurnButton; key Tilde; type ConsoleInput forceRoll 4; click EndTurnButton; key X"));
+            "wait 2; key X; click EndTurnButton; key BackQuote; type ConsoleInput forceRoll 4; click EndTurnButton; key X"));
 
         Assert.Equal(1500, Play.Money(passing[3], "Alice"));
         Assert.Equal("Brown 1", Play.Card(passing[7]));
@@ -62,7 +62,7 @@ public class TurnTests
     [Fact]
     public void BrowsingWrapsRoundTheBoardAndDrawsNoCard()
     {
-        string output = Play.Run("wait 2; key Tilde; type ConsoleInput forceRoll 39; key RightArrow; key LeftArrow; click NextCardButton; click PreviousCardButton; key LeftArrow; key LeftArrow; key LeftArrow; wait 5");
+        string output = Play.Run("wait 2; key BackQuote; type ConsoleInput forceRoll 39; key RightArrow; key LeftArrow; click NextCardButton; click PreviousCardButton; key LeftArrow; key LeftArrow; key LeftArrow; wait 5");
         string[] screens = Play.Screens(output);
 
         Assert.Equal("Dark Blue 2", Play.Card(screens[3]));
@@ -79,9 +79,13 @@ public class TurnTests
     [Fact]
     public void BrowsingOntoAnOwnedCardShowsItOwned()
     {
-        string[] screens = Play.Screens(Play.Run("wait 2; key Tilde; type ConsoleInput forceRoll 1; click BuyPropertyButton; key RightArrow; key LeftArrow"));
+        string[] screens = Play.Screens(Play.Run("wait 2; key BackQuote; type ConsoleInput forceRoll 1; click BuyPropertyButton; key RightArrow; key LeftArrow"
+            + "; click EndTurnButton; type ConsoleInput forceRoll 3; key LeftArrow; key LeftArrow"));
 
         Assert.Contains("NoSet/Label: owned", screens[6]);
+        Assert.Equal("Brown 1", Play.Card(screens[10]));
+        Assert.Contains("OwnedJustLooking/Text: Owned by 0", screens[10]);
+        Assert.DoesNotContain("[MortgageButton]", screens[10]);
     }
 
     [Fact]
