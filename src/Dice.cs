@@ -67,8 +67,8 @@ public class Dice : NetworkBehaviour
     // Checks for collision with invisible planes marking positions for dice sides, returns the side number if found:
     public int GetTopSideNumber()
     {
-        Vector3 rayDefaultDir = new Vector3(0, defaultRayHeight + 0, 0);
-        if (Physics.Raycast(transform.position + rayDefaultDir, -rayDefaultDir, out RaycastHit raycastHit, rayDefaultDir.magnitude + 2, (int)DiceScript.DiceLayerMask))
+        Vector3 rayDefaultDir = new Vector3(0, defaultRayHeight, 0);
+        if (Physics.Raycast(transform.position + rayDefaultDir, -rayDefaultDir, out RaycastHit raycastHit, rayDefaultDir.magnitude + 2, DiceScript.DiceLayerMask))
         {
             if (raycastHit.collider.TryGetComponent<DiceSide>(out DiceSide script))
             {
