@@ -36,11 +36,11 @@ public class ColorCardPanel2 : MarketCardPanel2
 
     private void SetOwnedHasSet(int isMortgaged = -1)
     {
-        bool isMortgaged2 = property.mortgaged.Value;
+        bool mortgaged = property.mortgaged.Value;
             
         if (isMortgaged != -1)
         {
-            isMortgaged2 = isMortgaged != 0;
+            mortgaged = isMortgaged != 0;
         }
         
         GameObject hasSetObj = ownedObject.transform.Find("HasSet").gameObject;
@@ -48,24 +48,24 @@ public class ColorCardPanel2 : MarketCardPanel2
         
         hasSetObj.SetActive(true);
         ownedObject.transform.Find("NoSet").gameObject.SetActive(false);
-        hasSetObj.transform.Find("Mortgaged").gameObject.SetActive(isMortgaged2);
-        mortgageObj.SetActive(!isMortgaged2);
+        hasSetObj.transform.Find("Mortgaged").gameObject.SetActive(mortgaged);
+        mortgageObj.SetActive(!mortgaged);
         mortgageObj.transform.Find("SellHouseButton").gameObject.SetActive(((ColorProperty)property).houses.Value != 0);
         mortgageObj.transform.Find("MortgageButton").gameObject.SetActive(((ColorProperty)property).houses.Value == 0);
     }
     
     private void SetOwnedNoSet(int isMortgaged = -1)
     {
-        bool isMortgaged2 = property.mortgaged.Value;
+        bool mortgaged = property.mortgaged.Value;
         if (isMortgaged != -1)
         {
-            isMortgaged2 = isMortgaged != 0;
+            mortgaged = isMortgaged != 0;
         }
         
         ownedObject.transform.Find("HasSet").gameObject.SetActive(false);
         ownedObject.transform.Find("NoSet").gameObject.SetActive(true);
-        ownedObject.transform.Find("NoSet").transform.Find("Mortgaged").gameObject.SetActive(isMortgaged2);
-        ownedObject.transform.Find("NoSet").transform.Find("NotMortgaged").gameObject.SetActive(!isMortgaged2);
+        ownedObject.transform.Find("NoSet").transform.Find("Mortgaged").gameObject.SetActive(mortgaged);
+        ownedObject.transform.Find("NoSet").transform.Find("NotMortgaged").gameObject.SetActive(!mortgaged);
     }
 
     private void SetupColor()
@@ -98,9 +98,9 @@ public class ColorCardPanel2 : MarketCardPanel2
         
         List<int> playerLandedPricePerHouses = cardProperty.playerLandedPricePerHouse;
         
-        string p = cardProperty.transform.name;
-        string colorString = p.Substring(0, p.Length - 1);
-        int propertyNumber = int.Parse(p[^1].ToString());
+        string transformName = cardProperty.transform.name;
+        string colorString = transformName.Substring(0, transformName.Length - 1);
+        int propertyNumber = int.Parse(transformName[^1].ToString());
                   
         GameObject unownedObj = unownedObject.transform.Find("BuyPropertyButton").gameObject;
         

@@ -33,14 +33,14 @@ public class MarketCardPanel2 : CardPanel2
                 return;
             }
 
-            Player2 currPlayer = PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value);
+            Player2 ownerPlayer = PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value);
             string propertyString = property.propertyType;
             if (propertyString == "Color")
             {
                 propertyString = (property as ColorProperty).PropertyColor;
             }
 
-            bool hasSet = PropertiesManager2.DoesPlayerOwnPropertySet(currPlayer, propertyString);
+            bool hasSet = PropertiesManager2.DoesPlayerOwnPropertySet(ownerPlayer, propertyString);
             if (!isOwner)
             {
                 SetOwnedJustLooking();
@@ -58,13 +58,13 @@ public class MarketCardPanel2 : CardPanel2
         {
             Player2 ownerPlayer = PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value);
 
-            string colorProperty = property.propertyType;
-            if (colorProperty == "Color")
+            string propertyString = property.propertyType;
+            if (propertyString == "Color")
             {
-                colorProperty = (property as ColorProperty).PropertyColor;
+                propertyString = (property as ColorProperty).PropertyColor;
             }
 
-            bool hasSet = PropertiesManager2.DoesPlayerOwnPropertySet(ownerPlayer, colorProperty);
+            bool hasSet = PropertiesManager2.DoesPlayerOwnPropertySet(ownerPlayer, propertyString);
             if (!isOwner)
             {
                 Player2 chargedPlayer = GameManager2.GetCurrentPlayer();
@@ -125,28 +125,28 @@ public class MarketCardPanel2 : CardPanel2
     {
         currPurchaseType = "Property";
 
-        var property = this.property.transform.name.Substring(0, this.property.transform.name.Length - 1);
-        var propertyNumber = int.Parse(this.property.transform.name[^1].ToString());
+        var propertyType = property.transform.name.Substring(0, property.transform.name.Length - 1);
+        var propertyNumber = int.Parse(property.transform.name[^1].ToString());
 
         Player2 currPlayer = GameManager2.GetCurrentPlayer();
-        EconomyManager2.AttemptMakePropertyPurchase(currPlayer, property, propertyNumber);
+        EconomyManager2.AttemptMakePropertyPurchase(currPlayer, propertyType, propertyNumber);
     }
 
     public void OnBuyHouseClicked()
     {
         currPurchaseType = "House";
 
-        var property = this.property.transform.name.Substring(0, this.property.transform.name.Length - 1);
-        var propertyNumber = int.Parse(this.property.transform.name[^1].ToString());
+        var propertyType = property.transform.name.Substring(0, property.transform.name.Length - 1);
+        var propertyNumber = int.Parse(property.transform.name[^1].ToString());
 
-        ColorProperty colorProperty = this.property as ColorProperty;
+        ColorProperty colorProperty = property as ColorProperty;
 
         Player2 currPlayer = GameManager2.GetCurrentPlayer();
 
-        bool isSpecial = colorProperty.PropertyColor == "Brown" || colorProperty.PropertyColor == "DarkBlue";
+        bool hasTwoPropertiesInSet = colorProperty.PropertyColor == "Brown" || colorProperty.PropertyColor == "DarkBlue";
         for (int i = 0; i < 3; i++)
         {
-            if (i == 2 && isSpecial)
+            if (i == 2 && hasTwoPropertiesInSet)
                 break;
 
             int houseAmount = GameManager2.PropertiesGameObjectsContainer.transform.Find(colorProperty.PropertyColor + i).gameObject.GetComponent<ColorProperty>().houses.Value;
@@ -155,7 +155,7 @@ public class MarketCardPanel2 : CardPanel2
                 return;
             }
         }
-        EconomyManager2.AttemptHousePurchase(currPlayer, property, propertyNumber);
+        EconomyManager2.AttemptHousePurchase(currPlayer, propertyType, propertyNumber);
     }
 
     public void HandleAttemptPurchaseEvent(bool result)
