@@ -58,11 +58,9 @@ public class CardPanelManager : MonoBehaviour
 
     private void InitializeCardPanels()
     {
-        Transform PCT = propertiesContainerTransform;
-
-        for (int i = 0; i < PCT.childCount; i++)
+        for (int i = 0; i < propertiesContainerTransform.childCount; i++)
         {
-            Transform child = PCT.GetChild(i);
+            Transform child = propertiesContainerTransform.GetChild(i);
 
             Property prop = child.GetComponent<Property>();
 
@@ -100,11 +98,11 @@ public class CardPanelManager : MonoBehaviour
         CardPanelsGameObject.SetActive(true);
         panelsContainerTransform.gameObject.SetActive(true);
 
-        Transform go = GameManager2.PropertiesGameObjectsContainer.transform.GetChild(spot);
+        Transform spotTransform = GameManager2.PropertiesGameObjectsContainer.transform.GetChild(spot);
         Property prop;
-        if (!go.TryGetComponent(out prop))
+        if (!spotTransform.TryGetComponent(out prop))
         {
-            Debug.Log($"couldnt find property {go}");
+            Debug.Log($"couldnt find property {spotTransform}");
             return;
         }
 

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using static UnityEngine.GraphicsBuffer;
 
-// Extension from Properties.cs that is unique to owning a color set and building houses:
+// Extension from Property.cs that is unique to owning a color set and building houses:
 
 public class ColorProperty : Property
 {
@@ -35,12 +35,9 @@ public class ColorProperty : Property
 
     void GetPropertyMetadata()
     {
-        var tempName = transform.name;
-        int temp = int.Parse(tempName[^1].ToString());
-        tempName = tempName.Substring(0, tempName.Length - 1);
-
-        PropertyColor = tempName;
-        PropertyNumber = temp;
+        var transformName = transform.name;
+        PropertyColor = transformName.Substring(0, transformName.Length - 1);
+        PropertyNumber = int.Parse(transformName[^1].ToString());
 
         housesTransform = transform.Find("Houses");
     }

@@ -114,7 +114,6 @@ public class LocalHUDManager : MonoBehaviour
     {
         var propertyType = property.propertyType;
         var propertyIndex = int.Parse(property.transform.name[property.transform.name.Length - 1].ToString());
-        var propertyColor = otherPlayerOwnsPropertyColor;
 
         Color uiPropertyColor;
 
@@ -137,7 +136,7 @@ public class LocalHUDManager : MonoBehaviour
                 uiPlayerProperty.GetComponent<Image>().color = uiPropertyColor;
                 continue;
             }
-            uiPlayerProperty.GetComponent<Image>().color = propertyColor;
+            uiPlayerProperty.GetComponent<Image>().color = otherPlayerOwnsPropertyColor;
         }
     }
 }

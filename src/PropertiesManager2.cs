@@ -50,9 +50,7 @@ public class PropertiesManager2 : FishNet.Object.NetworkBehaviour
         PropertiesArray.Clear();
         foreach (var element in PropertiesDictionary)
         {
-            var key = element.Key;
-            var properties = element.Value;
-            foreach (var property in properties)
+            foreach (var property in element.Value)
             {
                 PropertiesArray.Add(property);
             }
@@ -61,10 +59,9 @@ public class PropertiesManager2 : FishNet.Object.NetworkBehaviour
 
     public static (string, int) GetPropertyNameAndNumber(string transformName)
     {
-        var newString = transformName;
-        newString = newString.Substring(0, newString.Length - 1);
+        var propertyType = transformName.Substring(0, transformName.Length - 1);
         var number = transformName.Substring(transformName.Length - 1);
-        return (newString, Int32.Parse(number));
+        return (propertyType, Int32.Parse(number));
     }
 
     private GameObject GetBoardPlanePropertyObject(string name, int number)
@@ -116,8 +113,8 @@ public class PropertiesManager2 : FishNet.Object.NetworkBehaviour
     public static int GetPropertyBasePrice(Property property,
         int houses = 0)
     {
-        var propertyName = property.propertyType;
-        switch (propertyName)
+        var propertyType = property.propertyType;
+        switch (propertyType)
         {
             case "Railroad":
                 return 200;
@@ -131,8 +128,8 @@ public class PropertiesManager2 : FishNet.Object.NetworkBehaviour
 
     public static int GetPropertyRentPrice(Property property)
     {
-        var propertyName = property.propertyType;
-        switch (propertyName)
+        var propertyType = property.propertyType;
+        switch (propertyType)
         {
             case "Railroad":
                 return PropertiesManager2.AmountOfRailroadsPlayerOwns(PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value)) switch
@@ -149,9 +146,8 @@ public class PropertiesManager2 : FishNet.Object.NetworkBehaviour
                 var colorProperty = property as ColorProperty;
                 var setIsOwned = true;
                 var houses = colorProperty.houses.Value;
-                foreach (var p2 in PropertiesDictionary[colorProperty.PropertyColor])
+                foreach (var p in PropertiesDictionary[colorProperty.PropertyColor])
                 {
-                    var p = p2 as ColorProperty;
                     if (p.ownerServerId.Value != colorProperty.ownerServerId.Value)
                     {
                         setIsOwned = false;
