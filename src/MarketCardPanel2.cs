@@ -96,7 +96,7 @@ public class MarketCardPanel2 : CardPanel2
         unownedObject.SetActive(true);
         ownedObject.SetActive(false);
         unownedJustLookingObject.SetActive(false);
-        ownedJustLookingObject.SetActive(false);;
+        ownedJustLookingObject.SetActive(false);
     }
 
     public virtual void SetOwnedJustLooking()

@@ -132,13 +132,7 @@ public class PropertiesManager2 : FishNet.Object.NetworkBehaviour
         switch (propertyType)
         {
             case "Railroad":
-                return PropertiesManager2.AmountOfRailroadsPlayerOwns(PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value)) switch
-                {
-                    1 => 25,
-                    2 => 50,
-                    3 => 100,
-                    _ => 200
-                };
+                return RailroadLandedPrices[AmountOfRailroadsPlayerOwns(PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value)) - 1];
             case "Utility":
                 var utilityOwner = PlayerManager2.GetPlayerFromServerId(property.ownerServerId.Value);
                 return GameManager2.GetLastRoll() * DiceLandedMultipliers[DoesPlayerOwnPropertySet(utilityOwner, "Utility") ? 1 : 0];

@@ -101,7 +101,7 @@ public class PropertiesUI : MonoBehaviour
         {
             forceRollCounter++;
             // Counter starts at -1, so the first press uses index 0, then 1, then back to 0.
-            if (forceRollCounter >= 2)
+            if (forceRollCounter >= forceRollArr.Length)
             {
                 forceRollCounter = 0;
             }
